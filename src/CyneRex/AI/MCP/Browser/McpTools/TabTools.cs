@@ -10,8 +10,8 @@ namespace CyneRex.AI.MCP.Browser.McpTools;
 public class TabTools : BaseTools
 {
     /// <summary>
-    /// Default page size for GetDomText. The parameter description advertises 50000, so changing
-    /// one without the other leaves the model with a wrong figure.
+    /// Default page size for GetDomText. The parameter description advertises the same figure, so
+    /// changing one without the other leaves the model with a wrong figure.
     /// </summary>
     private const int DefaultMaxCharacters = 10000;
 
@@ -50,7 +50,7 @@ public class TabTools : BaseTools
         [Description("ID of the tab. Pass 0 to target the currently active tab (recommended for single-tab flows); otherwise use a tabId returned by GetAllTabs.")] int tabId,
         [Description("Semicolon-separated list of HTML tags to filter (e.g., 'input;button;form'). Leave empty for full DOM.")] string tagFilter = "",
         [Description("Character offset to start reading from. Use 0 for the beginning. Increase to paginate through large DOM content.")] int startIndex = 0,
-        [Description("Maximum number of characters to return. Defaults to 50000. Lower this value if you encounter token limit errors.")] int maxCharacters = DefaultMaxCharacters)
+        [Description("Maximum number of characters to return. Defaults to 10000. Lower this value if you encounter token limit errors.")] int maxCharacters = DefaultMaxCharacters)
     {
         // Paging is done here on the full text returned by the service; every page refetches the
         // whole DOM text.
