@@ -56,9 +56,9 @@ public class TabTools : BaseTools
         // whole DOM text.
         return await InvokeAsync(nameof(GetDomText), async () =>
         {
-            var fullText = await _browserService.GetDomTextAsync(tabId, tagFilter).ConfigureAwait(false);
-            // An offset at or past the end gives a fixed marker string instead of an empty result,
-            // so the model knows to stop.
+            var fullText = await _browserService.GetDomTextAsync(tabId, tagFilter).ConfigureAwait(false) ?? "";
+            // An offset at or past the end, or no text at all, gives a fixed marker string instead
+            // of an empty result, so the model knows to stop.
             if (startIndex >= fullText.Length)
                 return "[No more content. The DOM text has been fully read.]";
             var totalRemaining = fullText.Length - startIndex;
