@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Microsoft.Extensions.Logging;
 using ModelContextProtocol.Server;
+using CyneRex.AI.MCP.Browser.Abstractions.DTOs;
 using CyneRex.AI.MCP.Browser.Abstractions.Interfaces;
 using CyneRex.AI.MCP.Browser.McpTools.Abstraction;
 
@@ -26,7 +27,7 @@ public class InstanceTools : BaseTools
 
     [McpServerTool]
     [Description("Gets metadata information about a browser instance.")]
-    public Task<CyneRex.AI.MCP.Browser.Abstractions.DTOs.MetadataDto?> GetMetadata()
+    public Task<MetadataDto?> GetMetadata()
         => InvokeAsync(nameof(GetMetadata), () => _browserService.GetMetadataAsync());
 
     /// <summary>
@@ -56,6 +57,6 @@ public class InstanceTools : BaseTools
     /// </summary>
     [McpServerTool]
     [Description("Gets all tabs from the browser instance. Returns tab names and IDs. Use the returned tab ID in all other tools that require a tabId parameter.")]
-    public Task<List<CyneRex.AI.MCP.Browser.Abstractions.DTOs.TabDto>?> GetAllTabs()
+    public Task<List<TabDto>?> GetAllTabs()
         => InvokeAsync(nameof(GetAllTabs), () => _browserService.GetAllTabsAsync());
 }
